@@ -213,10 +213,8 @@ public class ClosedXMLWrapper
         if (cell == null)
             return false;
 
-        // The type is set before the value. Both switch branches pass the string through SetValue
-        // unchanged.
-        cell.SetDataType(dataType);
-
+        // Both switch branches pass the string through SetValue unchanged, which makes the cell
+        // Text, so the type is set after the value.
         switch (dataType)
         {
             case XLDataType.Text:
@@ -228,6 +226,8 @@ public class ClosedXMLWrapper
                 break;
 
         }
+
+        cell.SetDataType(dataType);
 
         return true;
     }
@@ -248,8 +248,6 @@ public class ClosedXMLWrapper
             if (cell == null)
                 return false;
 
-            cell.SetDataType(dataType[i]);
-
             switch (dataType[i])
             {
                 case XLDataType.Text:
@@ -261,6 +259,8 @@ public class ClosedXMLWrapper
                     break;
 
             }
+
+            cell.SetDataType(dataType[i]);
 
         }
 
