@@ -53,10 +53,13 @@ public class ClosedXMLWrapper
         if(bReadOnly)
         {
             // FileShare.ReadWrite lets the file be read while another program holds it open for
-            // writing. The stream is not disposed here and stays open after loading.
-            var fs = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            // writing. The file is copied into memory, which the workbook keeps for SaveAs, so the
+            // stream is closed after loading.
+            var ms = new MemoryStream();
+            using (var fs = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                fs.CopyTo(ms);
             // Carico il workbook
-            workbook = new XLWorkbook(fs);
+            workbook = new XLWorkbook(ms);
         } else
         {
             workbook = new XLWorkbook(filename);
